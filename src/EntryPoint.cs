@@ -6,7 +6,6 @@ using System.Windows;
 using Resto.Front.Api;
 using Resto.Front.Api.Attributes;
 using Resto.Front.Api.Data.Common;
-using Resto.Front.Api.Data.Events;
 using Serilog;
 using Serilog.Events;
 using Sentry.Serilog;
